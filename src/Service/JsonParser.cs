@@ -352,8 +352,8 @@ namespace ixtaTro.Service
 			if (libraryJObject ["biblioteca"] != null)
 				libraryModel.biblioteca = cleanNullValue ((string)libraryJObject ["biblioteca"]);
 
-			if (libraryJObject ["descrizione"] != null)
-				libraryModel.descrizione = cleanNullValue ((string)libraryJObject ["descrizione"]);
+			if (libraryJObject ["citta"] != null)
+				libraryModel.citta = cleanNullValue ((string)libraryJObject ["citta"]);
 				
 			if (libraryJObject ["indirizzo"] != null)
 				libraryModel.indirizzo = cleanNullValue ((string)libraryJObject ["indirizzo"]);

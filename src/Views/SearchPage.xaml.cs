@@ -86,10 +86,11 @@ namespace ixtaTro.Views
                 if (action == Resx.Localization.SearchPage_Dialog_OrderBy_Button_Title)
                 {
                     lblOrder.Text = "- " + (Resx.Localization.SearchPage_Ordered_by + ": " + Resx.Localization.SearchPage_Dialog_OrderBy_Button_Title).ToLower();
+                    lblOrder.IsVisible = true;
                     // Sorting works on searchModel.records in place and then wraps a fresh
                     // ObservableCollection, because the list view only sees the new order when
-                    // ItemsSource is replaced. If the button is pressed before any successful
-                    // search, searchModel is still null.
+                    // ItemsSource is replaced. The button shows only after a successful search,
+                    // so searchModel is set.
                     searchModel.records.Sort(delegate (RecordModel x, RecordModel y)
                     {
                         // string.Compare is culture-sensitive and puts null titles before any
@@ -102,6 +103,7 @@ namespace ixtaTro.Views
                 else if (action == Resx.Localization.SearchPage_Dialog_OrderBy_Button_Author)
                 {
                     lblOrder.Text = "- " + (Resx.Localization.SearchPage_Ordered_by + ": " + Resx.Localization.SearchPage_Dialog_OrderBy_Button_Author).ToLower();
+                    lblOrder.IsVisible = true;
                     searchModel.records.Sort(delegate (RecordModel x, RecordModel y)
                     {
                         return string.Compare(x.autore, y.autore);
@@ -112,6 +114,7 @@ namespace ixtaTro.Views
                 else if (action == Resx.Localization.SearchPage_Dialog_OrderBy_Button_DateAsc)
                 {
                     lblOrder.Text = "- " + (Resx.Localization.SearchPage_Ordered_by + ": " + Resx.Localization.SearchPage_Dialog_OrderBy_Button_DateAsc).ToLower();
+                    lblOrder.IsVisible = true;
                     searchModel.records.Sort(delegate (RecordModel r1, RecordModel r2)
                     {
                         int I1 = 0;
@@ -137,6 +140,7 @@ namespace ixtaTro.Views
                 else if (action == Resx.Localization.SearchPage_Dialog_OrderBy_Button_DateDesc)
                 {
                     lblOrder.Text = "- " + (Resx.Localization.SearchPage_Ordered_by + ": " + Resx.Localization.SearchPage_Dialog_OrderBy_Button_DateDesc).ToLower();
+                    lblOrder.IsVisible = true;
                     searchModel.records.Sort(delegate (RecordModel r1, RecordModel r2)
                     {
                         int I1 = 0;

@@ -148,6 +148,7 @@ namespace ixtaTro.Views
 			}
 
 			//refresh list of libraries
+			pickerLibraries.Items.Clear();
 			for (int i = 0; i < libraries.Count; i++)
 			{
 				pickerLibraries.Items.Add(libraries[i].biblioteca_breve);
@@ -156,7 +157,7 @@ namespace ixtaTro.Views
 			// and the selection is then left as it is.
 			var libIndex = -1;
 			for (int i = 0; i < libraries.Count; i++) {
-				if (App.um.preferredLibrary != null && libraries[i].codbib == preferredLibrary.codbib) {
+				if (App.um.preferredLibrary != null && libraries[i].codbib == App.um.preferredLibrary.codbib) {
 					libIndex = i;
 				}
 			}

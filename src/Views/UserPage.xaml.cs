@@ -26,6 +26,9 @@ namespace ixtaTro.Views
         {
             if (toggle)
             {
+                // The login tab appears again on every tab change; the tabs are added once.
+                if (Children.Count > 1)
+                    return;
                 this.Children.Add(new UserBarcodePage());
                 this.Children.Add(new UserRentPage());
                 this.Children.Add(new UserReservePage());

@@ -1,0 +1,8 @@
+namespace ixtaTro.DependecyServices
+{
+    public interface IAutoFocus
+    {
+        void checkAutoFocus();
+        bool hasAutoFocus { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace ixtaTro.DependecyServices
+{
+    public interface IDeviceInfo
+    {
+        void getDeviceInfo();
+        int width { get; }
+        int height { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace ixtaTro.DependecyServices
+{
+    public interface INetworkConnection
+    {
+        void CheckNetworkConnection();
+        bool IsConnected { get; }
+    }
+}
