@@ -2,6 +2,8 @@
 using System.Globalization;
 using System.Net;
 using System.Text;
+using System.Text.Encodings.Web;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Web;
 using System.Xml.Linq;
@@ -13,6 +15,8 @@ public sealed class Server : IDisposable
     const int PageSize = 15;
     static readonly string[] SearchFields = { "all", "titolo", "autore", "soggetto" };
     static readonly string[] HoldingFields = { "copie", "inprestito", "prenotazioni", "prenotabili", "prestabili", "riservabili" };
+
+    static readonly JsonSerializerOptions Readable = new() { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
     readonly HttpListener listener = new();
     readonly JsonObject data;
@@ -75,7 +79,7 @@ public sealed class Server : IDisposable
                 using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
                     parameters.Add(HttpUtility.ParseQueryString(reader.ReadToEnd()));
             lock (gate)
-                body = new JsonObject { ["action"] = Action(parameters) }.ToJsonString();
+                body = new JsonObject { ["action"] = Action(parameters) }.ToJsonString(Readable);
             type = "application/json; charset=utf-8";
         }
         else

@@ -1,6 +1,8 @@
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
+using ixtaTro.DataModels;
 using ixtaTro.DependecyServices;
+using ixtaTro.Service;
 using Xamarin.Forms;
 using Xunit;
 
@@ -46,9 +48,12 @@ public class JobTests : PhoneSession
         Assert.Contains("la nipote più g ... [mostra tutto]  (tap)", detail);
         Assert.DoesNotContain("Prenota", detail);
 
-        output = Phone("tap 1", "type 1 giardino arance", "tap 1", "select 4 1", "tap 4");
-        Assert.Contains("nessuno in famiglia aveva mai raccontato.", Last(output));
-        Assert.DoesNotContain("[mostra tutto]", Last(output));
+        output = Phone("tap 1", "type 1 giardino arance", "tap 1", "select 4 1", "tap 4", "back", "type 1 cucina siciliana", "tap 1", "select 4 1");
+        var expanded = output.Split("\n== ").Last(s => s.StartsWith("Il giardino delle arance =="));
+        Assert.Contains("nessuno in famiglia aveva mai raccontato.", expanded);
+        Assert.DoesNotContain("[mostra tutto]", expanded);
+        Assert.StartsWith("\n== Manuale di cucina siciliana ==", Last(output));
+        Assert.DoesNotContain("Abstract", Last(output));
     }
 
     [Fact]
@@ -148,6 +153,18 @@ public class JobTests : PhoneSession
     }
 
     [Fact]
+    public void LoginRefusesEmptyFieldsAndAWrongPassword()
+    {
+        var output = Phone("tap 2", "type 2 mario.rossi", "type 4 libro2026", "tap 7", "1",
+            "pick 6 1", "type 4 sbagliata", "tap 7", "1");
+
+        Assert.Contains("** alert: Errore\n   Compila tutti i campi.", output);
+        Assert.Contains("** alert: Area utente\n   Accesso non riuscito: nome utente o password errati.", output);
+        Assert.Contains("tabs: [1) Accesso]\n", Last(output));
+        Assert.False(File.Exists(Path.Combine(DataFolder, "ixtaTro", "user.json")));
+    }
+
+    [Fact]
     public void LoginInMonoLibraryModeTakesUsernameAndPasswordAlone()
     {
         Environment.SetEnvironmentVariable("MONO_LIBRARY", "CEN");
@@ -179,6 +196,15 @@ public class JobTests : PhoneSession
     }
 
     [Fact]
+    public void AUserWithNoLoansGetsTheNoRecordAlert()
+    {
+        var output = Phone(Login("anna.bianchi", "lettura").Concat(new[] { "tab 3", "1" }).ToArray());
+
+        Assert.Contains("** alert: Prestiti\n   Nessun risultato trovato.", output);
+        Assert.DoesNotContain("Hai prestiti scaduti", output);
+    }
+
+    [Fact]
     public void ReservationsListTheUsersItemsWithStartAndEnd()
     {
         var output = Phone(Login("mario.rossi", "libro2026").Append("tab 4").ToArray());
@@ -194,12 +220,20 @@ public class JobTests : PhoneSession
         {
             "back", "tap 1", "type 1 giardino arance", "tap 1", "select 4 1",
             "tap 5", "1", "1", "tap 5", "1", "1",
-            "back", "back", "tap 2", "tab 4"
+            "back", "back", "tap 2", "tab 4", "tab 1", "back", "tap 1", "type 1 cucina siciliana", "tap 1", "select 4 1"
         }).ToArray());
 
         Assert.Contains("Vuoi prenotare questo documento con ritiro presso Biblioteca Centrale?", output);
         Assert.Contains("Prenotazione effettuata: ritiro presso Biblioteca Centrale.", output);
         Assert.Contains("Hai già una prenotazione per questo documento.", output);
-        Assert.Contains("1) Il giardino delle arance — " + DateTime.Today.ToString("dd/MM/yyyy"), Last(output));
+        Assert.Contains(output.Split("\n== "), s => s.StartsWith("Prenotazioni ==") &&
+            s.Contains("1) Il giardino delle arance — " + DateTime.Today.ToString("dd/MM/yyyy")));
+        Assert.StartsWith("\n== Manuale di cucina siciliana ==", Last(output));
+        Assert.DoesNotContain("Prenota", Last(output));
+
+        App.cm = new CirculationModel();
+        App.lms = new List<LibraryModel>();
+        var holdings = (CirculationModel)new RestService().getItemCirculation("PAL0000001").Result.data;
+        Assert.Equal(1, holdings.libraries.Single(l => l.codbib == "CEN").prenotazioni);
     }
 }

@@ -19,7 +19,7 @@ public class ParserTests
         "{\"action\":{\"status\":\"OK\",\"records\":{\"count\":40,\"from\":1,\"to\":15" + record + "}}}";
 
     [Fact]
-    public void OneRecordMayComeAsAnObjectSeveralAsAListAndNoneAsAMissingKey()
+    public void OneRecordOrLibraryMayComeAsAnObjectSeveralAsAListAndNoneAsAMissingKey()
     {
         var one = JsonParser.getRecords(Records(",\"record\":{\"id\":\"A\",\"titolo\":\"null\"}"));
         Assert.Equal("A", Assert.Single(one.records).id);
@@ -31,6 +31,10 @@ public class ParserTests
         Assert.Equal(2, two.recordCount);
 
         Assert.Empty(JsonParser.getRecords(Records("")).records);
+
+        Assert.Equal("CEN", Assert.Single(JsonParser.getListLibraries("{\"action\":{\"biblioteche\":{\"bib\":{\"codbib\":\"CEN\"}}}}")).codbib);
+        Assert.Equal(2, JsonParser.getListLibraries("{\"action\":{\"biblioteche\":{\"bib\":[{\"codbib\":\"A\"},{\"codbib\":\"B\"}]}}}").Count);
+        Assert.Empty(JsonParser.getListLibraries("{\"action\":{\"biblioteche\":{}}}"));
     }
 
     [Fact]

@@ -33,6 +33,7 @@ public abstract class PhoneSession : IDisposable
     {
         var screen = new StringWriter();
         PhoneHost.Phone.Run(new StringReader(string.Join("\n", lines) + "\n"), screen);
+        Xunit.Assert.DoesNotContain("\n!! ", screen.ToString());
         return screen.ToString();
     }
 
