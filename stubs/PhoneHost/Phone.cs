@@ -88,7 +88,6 @@ public sealed class Phone
             {
                 NavigationPage navigation => navigation.CurrentPage,
                 MultiPage<Page> tabs => tabs.CurrentPage,
-                MasterDetailPage masterDetail => masterDetail.Detail,
                 _ => null
             };
         }
@@ -160,16 +159,13 @@ public sealed class Phone
     {
         var output = Console.Out;
         elements.Clear();
-        var front = shown.Last();
         output.WriteLine();
         output.WriteLine("== " + (shown.LastOrDefault(p => p is not NavigationPage)?.Title ?? "") + " ==");
         if (shown.LastOrDefault(p => p is MultiPage<Page>) is MultiPage<Page> tabs && tabs.Children.Count > 0)
             output.WriteLine("tabs: " + string.Join("  ", tabs.Children.Select((c, i) =>
                 (c == tabs.CurrentPage ? "[" : "") + (i + 1) + ") " + c.Title + (c == tabs.CurrentPage ? "]" : ""))));
-        if (front is ContentPage content && content.Content != null)
+        if (shown.Last() is ContentPage content && content.Content != null)
             Walk(content.Content, output);
-        else if (front is MasterDetailPage masterDetail)
-            Walk(((ContentPage)masterDetail.Master).Content, output);
         output.WriteLine();
         output.Flush();
     }

@@ -12,7 +12,6 @@ namespace PhoneHost;
 
 sealed class PlatformServices : IPlatformServices
 {
-    static readonly HttpClient http = new();
     readonly PhoneContext context;
 
     public PlatformServices(PhoneContext context) => this.context = context;
@@ -39,8 +38,8 @@ sealed class PlatformServices : IPlatformServices
 
     public Color GetNamedColor(string name) => Color.Default;
 
-    public async Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) =>
-        await http.GetStreamAsync(uri, cancellationToken);
+    // Nothing is drawn, so no image is ever fetched.
+    public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException();
 
     public IIsolatedStorageFile GetUserStoreForApplication() => new AppStore();
 
