@@ -13,7 +13,7 @@ namespace ixtaTro.Helpers
             parameters.Add("WEB", App.web);
             parameters.Add("output", "JSON");
             foreach(KeyValuePair<string, string> entry in parameters){
-                url += "&" + entry.Key + "=" + entry.Value;
+                url += "&" + entry.Key + "=" + Uri.EscapeDataString(entry.Value ?? "");
             }
             return url;
         }

@@ -104,10 +104,10 @@ namespace ixtaTro.Service
 			App.cm.libraries.Clear ();
 			App.cm.libraries = localizationLibraries;
 
-			// After this, App.lms and App.cm.libraries are the same list instance, so clearing or
-			// changing one affects the other.
+			// App.lms gets its own copy, so a later library list fetch, which clears and refills
+			// App.lms, leaves the circulation's libraries as they are.
 			App.lms.Clear ();
-			App.lms = localizationLibraries;
+			App.lms = new List<LibraryModel> (localizationLibraries);
 
 
 
@@ -221,8 +221,6 @@ namespace ixtaTro.Service
 		/// <param name="json">Json.</param>
 		public static List<LibraryModel> getListLibraries (string json)
 		{	
-			// Clearing App.lms also empties App.cm.libraries if a circulation parse last assigned
-			// the same list to both.
 			App.lms.Clear ();
 
 			ConnectionModel connectionModel = new ConnectionModel ();

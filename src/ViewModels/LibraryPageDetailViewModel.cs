@@ -24,9 +24,7 @@ namespace ixtaTro.ViewModels
 			set
 			{
 				_isLoading = value;
-				// The name raised here is "IsLoading", so a binding that listens for it must use
-				// that spelling.
-				OnPropertyChanged ("IsLoading");
+				OnPropertyChanged ("isLoading");
 			}
 		}
 

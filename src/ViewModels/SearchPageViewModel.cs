@@ -28,7 +28,7 @@ namespace ixtaTro.ViewModels
 			set
 			{
 				_isLoading = value;
-				OnPropertyChanged ("IsLoading");
+				OnPropertyChanged ("isLoading");
 			}
 		}
 		public string SearchQuery

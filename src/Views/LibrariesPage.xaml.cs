@@ -22,10 +22,13 @@ namespace ixtaTro.Views
 
             lvLibraries.ItemSelected += (sender, e) =>
             {
+                // Clearing the selection below raises ItemSelected again with no item.
+                if (e.SelectedItem == null)
+                    return;
                 // Selecting an item casts it to LibraryModel and pushes a LibraryPage for it.
                 LibraryPage librarypage = new LibraryPage((LibraryModel)e.SelectedItem);
-                // The selection is never cleared, so tapping the same row again does not raise
-                // ItemSelected.
+                // The selection is cleared, so tapping the same row again raises ItemSelected.
+                lvLibraries.SelectedItem = null;
                 Navigation.PushAsync(librarypage);
             };
 

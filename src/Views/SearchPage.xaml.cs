@@ -171,10 +171,12 @@ namespace ixtaTro.Views
 
             lvSearch.ItemSelected += (sender, e) =>
             {
-                // SelectedItem is null when a selection is cleared, so DetailPage would receive
-                // null here.
+                // SelectedItem is null when a selection is cleared, as below; no page is opened.
+                if (e.SelectedItem == null)
+                    return;
                 RecordModel rm = (RecordModel)e.SelectedItem;
                 DetailPage searchPage = new DetailPage(rm);
+                lvSearch.SelectedItem = null;
                 Navigation.PushAsync(searchPage);
             };
 

@@ -48,7 +48,10 @@ namespace ixtaTro.Views
             // NavigationPage.
             lvShowcase.ItemSelected += (object sender, SelectedItemChangedEventArgs e) =>
             {
+                if (e.SelectedItem == null)
+                    return;
                 var detailPage = new DetailPage((RecordModel)e.SelectedItem);
+                lvShowcase.SelectedItem = null;
 
                 Navigation.PushAsync(detailPage);
             };

@@ -61,7 +61,10 @@ namespace ixtaTro.Views
             // constructor.
             lvShowcase.ItemSelected += (object sender, SelectedItemChangedEventArgs e) =>
             {
+                if (e.SelectedItem == null)
+                    return;
                 var detailPage = new ShowcaseListPage((ShowcaseModel)e.SelectedItem);
+                lvShowcase.SelectedItem = null;
                 Navigation.PushAsync(detailPage);
             };
         }

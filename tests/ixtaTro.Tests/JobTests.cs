@@ -48,7 +48,7 @@ public class JobTests : PhoneSession
         Assert.Contains("la nipote più g ... [mostra tutto]  (tap)", detail);
         Assert.DoesNotContain("Prenota", detail);
 
-        output = Phone("tap 1", "type 1 giardino arance", "tap 1", "select 4 1", "tap 4", "back", "type 1 cucina siciliana", "tap 1", "select 4 1");
+        output = Phone("tap 1", "type 1 giardino arance", "tap 1", "select 4 1", "tap 4", "back", "type 1 cucina siciliana", "tap 1", "select 4 1", "back", "select 4 1");
         var expanded = output.Split("\n== ").Last(s => s.StartsWith("Il giardino delle arance =="));
         Assert.Contains("nessuno in famiglia aveva mai raccontato.", expanded);
         Assert.DoesNotContain("[mostra tutto]", expanded);
@@ -94,8 +94,10 @@ public class JobTests : PhoneSession
     [Fact]
     public void ShowcaseListsTheNewItemsOfAKindAndOpensTheirDetail()
     {
-        var output = Phone("tap 5", "select 1 1", "select 1 1", "back", "back", "select 1 3", "1");
+        var output = Phone("tap 5", "select 1 1", "select 1 1", "back", "select 1 1", "back", "back", "select 1 3", "1", "back", "select 1 3", "1");
         var screens = output.Split("\n== ");
+        Assert.Equal(2, screens.Count(s => s.StartsWith("Il codice delle biblioteche ==")));
+        Assert.Equal(2, Regex.Matches(output, "Nessun risultato trovato").Count);
         Assert.Contains(screens, s => s.StartsWith("Vetrina ==") && s.Contains("1) Libri") && s.Contains("2) Musica") && s.Contains("3) Film"));
         Assert.Contains(screens, s => s.StartsWith("Novità - Libri ==\n1. [list]\n     1) Il codice delle biblioteche"));
         Assert.Contains(screens, s => s.StartsWith("Il codice delle biblioteche ==\n1. Editore: Editrice Bibliografica"));
@@ -106,7 +108,7 @@ public class JobTests : PhoneSession
     [Fact]
     public void LibrariesOpenTheirInfoAndWhereTheyHaveCoordinatesTheirMap()
     {
-        var output = Phone("tap 4", "select 1 1", "tab 2", "tap 2", "back", "select 1 4");
+        var output = Phone("tap 4", "select 1 1", "tab 2", "tap 2", "back", "select 1 4", "back", "select 1 4");
         var screens = output.Split("\n== ");
         var info = screens.First(s => s.Contains("Indirizzo: Via Roma 12"));
         Assert.Contains("tabs: [1) Biblioteca]  2) Mappa", info);

@@ -60,7 +60,9 @@ public class ParserTests
         Assert.Equal(new[] { "C", "A", "B" }, cm.libraries.Select(l => l.codbib));
         Assert.Equal(new[] { 0, 1, -1 }, cm.libraries.Select(l => l.disponibiliOra));
         Assert.True(cm.libraries[1].hasDisponibiliOra);
-        Assert.Same(App.lms, cm.libraries);
+
+        JsonParser.getListLibraries("{\"action\":{\"biblioteche\":{\"bib\":{\"codbib\":\"D\"}}}}");
+        Assert.Equal(new[] { "C", "A", "B" }, cm.libraries.Select(l => l.codbib));
     }
 
     [Fact]
