@@ -113,7 +113,7 @@ public sealed class Server : IDisposable
                     ["biblioteche"] = new JsonObject { ["bib"] = ListOrOne(Array("biblioteche").Select(b => Library(b, "codbib", "descrizione", "biblioteca_breve"))) }
                 });
             case "DBI":
-                var library = Array("biblioteche").FirstOrDefault(b => Str(b, "codbib") == p["codbib"]);
+                var library = LibraryByCode(p["codbib"]);
                 return library == null ? Ko("404", "Biblioteca sconosciuta") : Ok(new JsonObject { ["biblioteca"] = library.DeepClone() });
             case "LGN":
                 return User(p) == null ? WrongCredentials() : Ok(new JsonObject());
@@ -159,7 +159,7 @@ public sealed class Server : IDisposable
     // The holdings of one item, with each library's reservations counted in its prenotazioni.
     JsonObject Circulation(string id)
     {
-        var record = Array("records").FirstOrDefault(r => Str(r, "id") == id);
+        var record = RecordById(id);
         var totals = new JsonObject();
         foreach (var f in HoldingFields) totals[f] = 0;
         var libraries = new List<JsonNode>();
