@@ -214,8 +214,7 @@ namespace ixtaTro.Views
                                 {
                                     for (int i = 0; i < riae.libraries.Count; i++)
                                     {
-                                        int sum = i + 1;
-                                        libs[i] = sum + ". " + riae.libraries[i].biblioteca_breve;
+                                        libs[i] = (i + 1) + ". " + riae.libraries[i].biblioteca_breve;
                                     }
 
                                     description = ixtaTro.Resx.Localization.DetailPage_Dialog_Reserve_Description_Confirm2_1;
@@ -224,25 +223,25 @@ namespace ixtaTro.Views
                                     // Check
                                     if(resultData != null && resultData.IndexOf('.') != -1)
                                     {
-                                        string[] s0 = resultData.Split('.');
+                                        string[] parts = resultData.Split('.');
 
-                                        int indx = -1;
+                                        int index = -1;
 
-                                        if (int.TryParse(s0[0], out indx))
+                                        if (int.TryParse(parts[0], out index))
                                         {
-                                            indx = indx - 1;
+                                            index = index - 1;
 
-                                            LibraryModel lbd = riae.libraries[indx];
+                                            LibraryModel chosenLibrary = riae.libraries[index];
 
                                             description = ixtaTro.Resx.Localization.DetailPage_Dialog_Reserve_Description_Confirm2_2 + " \n";
-                                            description = description.Replace("BIB_NAME", lbd.descrizione);
+                                            description = description.Replace("BIB_NAME", chosenLibrary.descrizione);
 
                                             if (App.debug)
                                             {
                                                 description += "Condition: " + riae.condition + "\n";
                                                 description += "Record id:  " + record.id + "\n";
-                                                description += "Library [CODBIB]: " + lbd.codbib + "\n";
-                                                description += "User Library [CODRIT]: " + lbd.codbib;
+                                                description += "Library [CODBIB]: " + chosenLibrary.codbib + "\n";
+                                                description += "User Library [CODRIT]: " + chosenLibrary.codbib;
                                             }
 
                                             // Dialogo di conferma
@@ -251,7 +250,7 @@ namespace ixtaTro.Views
 
                                             if (proceed)
                                             {
-                                                requestItemMultiLibrary(riae.condition, App.um.username, App.um.password, record.id, lbd, lbd);
+                                                requestItemMultiLibrary(riae.condition, App.um.username, App.um.password, record.id, chosenLibrary, chosenLibrary);
                                             }
                                         }
                                     }
@@ -303,16 +302,11 @@ namespace ixtaTro.Views
 
             if (Device.OS == TargetPlatform.Windows && Device.Idiom == TargetIdiom.Tablet)
             {
-                bool g = await this.DisplayAlert(title, description, cancel, ok);
-
-                resBool = g;
-                resBool = resBool == false ? true : false;
+                resBool = !await this.DisplayAlert(title, description, cancel, ok);
             }
             else
             {
-                bool g = await this.DisplayAlert(title, description, ok, cancel);
-
-                resBool = g;
+                resBool = await this.DisplayAlert(title, description, ok, cancel);
             }
 
             return resBool;
@@ -331,9 +325,7 @@ namespace ixtaTro.Views
 
             loader.IsVisible = true;
 
-            RestServiceModel r = await App.restService.getReserveItem(username, password, itemId, codbib, codbib);
-
-            RestServiceModel rsm = r;
+            RestServiceModel rsm = await App.restService.getReserveItem(username, password, itemId, codbib, codbib);
 
             loader.IsVisible = false;
 
@@ -355,13 +347,7 @@ namespace ixtaTro.Views
 
                 if(reserve.reserved)
                 {
-                    string g = "";                    
-
-
-                    g = ixtaTro.Resx.Localization.DetailPage_Dialog_Reserve_Description_Success0;
-
-
-                    await this.DisplayAlert(ixtaTro.Resx.Localization.DetailPage_Dialog_ReserveAction_Title, g, ixtaTro.Resx.Localization.DetailPage_Dialog_ReserveAction_Ok);
+                    await this.DisplayAlert(ixtaTro.Resx.Localization.DetailPage_Dialog_ReserveAction_Title, ixtaTro.Resx.Localization.DetailPage_Dialog_Reserve_Description_Success0, ixtaTro.Resx.Localization.DetailPage_Dialog_ReserveAction_Ok);
                 }
                 else
                 {
@@ -384,7 +370,7 @@ namespace ixtaTro.Views
         /*
          * Handling per prenotazioni multi-library
          */
-        private async void requestItemMultiLibrary(int condition ,string username, string password, string itemId, LibraryModel codbib, LibraryModel codrit)
+        private async void requestItemMultiLibrary(int condition ,string username, string password, string itemId, LibraryModel library, LibraryModel pickupLibrary)
         {
             if (!NetworkHelper.checkInternetConnectionDS())
             {
@@ -394,9 +380,7 @@ namespace ixtaTro.Views
 
             loader.IsVisible = true;
 
-            RestServiceModel r = await App.restService.getReserveItem(username, password, itemId, codbib.codbib, codrit.codbib);
-
-            RestServiceModel rsm = r;
+            RestServiceModel rsm = await App.restService.getReserveItem(username, password, itemId, library.codbib, pickupLibrary.codbib);
 
             loader.IsVisible = false;
 
@@ -422,12 +406,12 @@ namespace ixtaTro.Views
                     if (condition == 5)
                     {
                         resMessage = ixtaTro.Resx.Localization.DetailPage_Dialog_Reserve_Description_Success2;
-                        resMessage = resMessage.Replace("BIB_NAME", codrit.descrizione);
+                        resMessage = resMessage.Replace("BIB_NAME", pickupLibrary.descrizione);
                     }
                     else
                     {
                         resMessage = ixtaTro.Resx.Localization.DetailPage_Dialog_Reserve_Description_Success1;
-                        resMessage = resMessage.Replace("BIB_NAME", codrit.descrizione);
+                        resMessage = resMessage.Replace("BIB_NAME", pickupLibrary.descrizione);
                     }
 
 
@@ -474,10 +458,10 @@ namespace ixtaTro.Views
             res.libraries = new List<LibraryModel>();
 
             bool found = false;
-            bool avaib = false;
-            List<LibraryModel> decCopib01 = new List<LibraryModel>();
+            bool available = false;
+            List<LibraryModel> notReservableLibraries = new List<LibraryModel>();
 
-            List<LibraryModel> decCopieb11 = new List<LibraryModel>();
+            List<LibraryModel> reservableLibraries = new List<LibraryModel>();
 
             for (int i = 0; i < cm.libraries.Count; i++)
             {
@@ -490,7 +474,7 @@ namespace ixtaTro.Views
                 {
                     if (cm.libraries[i].hasDisponibiliOra)
                     {
-                        avaib = true;
+                        available = true;
                     }
                     
                 }
@@ -498,11 +482,11 @@ namespace ixtaTro.Views
                 // Divisione per possibilita prenotazione
                 if(cm.libraries[i].riservabili > 0)
                 {
-                    decCopieb11.Add(cm.libraries[i]);
+                    reservableLibraries.Add(cm.libraries[i]);
                 }
                 if(cm.libraries[i].riservabili == 0)
                 {
-                    decCopib01.Add(cm.libraries[i]);
+                    notReservableLibraries.Add(cm.libraries[i]);
                 }
 
             }
@@ -512,7 +496,7 @@ namespace ixtaTro.Views
              *  QUANDO la biblioteca di prelievo è compresa all'interno dei documenti trovati e ha copie disponibili ora
              *  [COD 1]
              */
-            if (found && avaib)
+            if (found && available)
             {
                 res.condition = 1;
                 res.libraries.Add(LibrariesModel.getLibraryByCodbib(cm.libraries, withDrawalCodbib));
@@ -524,7 +508,7 @@ namespace ixtaTro.Views
              *  QUANDO la bib corrente è l 'unica trovata, senza copie disponibili ora
              *  [COD 2]
              */
-             if (found && !avaib && cm.libraries.Count == 1)
+             if (found && !available && cm.libraries.Count == 1)
             {
                 res.condition = 2;
                 res.libraries.Add(cm.libraries[0]);
@@ -535,12 +519,12 @@ namespace ixtaTro.Views
              * Biblioteche con copie riservabili, ordinate per localizzazione
              * [COD 3]
              */
-            if (decCopieb11.Count > 0)
+            if (reservableLibraries.Count > 0)
             {
                 res.condition = 3;
 
 
-                res.libraries = decCopieb11;
+                res.libraries = reservableLibraries;
                 
                 if (res.libraries.Count > 1)
                 {
@@ -553,10 +537,10 @@ namespace ixtaTro.Views
              * Libreria di prelievo IN CASO in cui il numero di copie riservabili sia pari a 0
              * [COD 4]
              */
-            if(decCopib01.Count > 0 && LibrariesModel.hasLibrary(decCopib01, withDrawalCodbib))
+            if(notReservableLibraries.Count > 0 && LibrariesModel.hasLibrary(notReservableLibraries, withDrawalCodbib))
             {
                 res.condition = 4;
-                res.libraries.Add(LibrariesModel.getLibraryByCodbib(decCopib01, withDrawalCodbib));
+                res.libraries.Add(LibrariesModel.getLibraryByCodbib(notReservableLibraries, withDrawalCodbib));
 
                 return res;
             }
@@ -564,10 +548,10 @@ namespace ixtaTro.Views
              * In caso nessuna delle precedenti: biblioteche ordinate per localizzazione, l utente sceglie.
              * [COD 5]
              */
-            if (decCopib01.Count > 0)
+            if (notReservableLibraries.Count > 0)
             {
                 res.condition = 5;
-                res.libraries = decCopib01;
+                res.libraries = notReservableLibraries;
 
                 if (res.libraries.Count > 1)
                 {
@@ -608,9 +592,7 @@ namespace ixtaTro.Views
 
             loader.IsVisible = true;
 
-            RestServiceModel el = await App.restService.getItemCirculation(record.id);
-
-            RestServiceModel rsm = el;
+            RestServiceModel rsm = await App.restService.getItemCirculation(record.id);
 
             if (!rsm.httpRequestSuccess)
             {
@@ -629,9 +611,7 @@ namespace ixtaTro.Views
             else
             {
                 // Process data 
-                CirculationModel cm = (CirculationModel)rsm.data;
-
-                rcm = cm;
+                rcm = (CirculationModel)rsm.data;
 
                 // GENERAZIONE GRID COPIE:
 
