@@ -55,10 +55,10 @@ namespace ixtaTro.Views
                 EmbeddedResourceHelper.printEmbeddableResources();
             }
 
-            Image buttonOneImage = new Image { Aspect = Aspect.Fill, Source = ImageSource.FromResource(Resx.Localization.HomePage_ImageButton_Search) };
-            buttonOneImage.WidthRequest = width;
-            buttonOneImage.HeightRequest = height;
-            buttonOneImage.GestureRecognizers.Add(new TapGestureRecognizer
+            Image searchButtonImage = new Image { Aspect = Aspect.Fill, Source = ImageSource.FromResource(Resx.Localization.HomePage_ImageButton_Search) };
+            searchButtonImage.WidthRequest = width;
+            searchButtonImage.HeightRequest = height;
+            searchButtonImage.GestureRecognizers.Add(new TapGestureRecognizer
             {
                 Command = new Command(async o =>
                 {
@@ -71,10 +71,10 @@ namespace ixtaTro.Views
                 NumberOfTapsRequired = 1
             });
 
-            Image buttonTwoImage = new Image { Aspect = Aspect.Fill, Source = ImageSource.FromResource(Resx.Localization.HomePage_ImageButton_ScanBarcode) };
-            buttonTwoImage.WidthRequest = width;
-            buttonTwoImage.HeightRequest = height;
-            buttonTwoImage.GestureRecognizers.Add(new TapGestureRecognizer
+            Image scanBarcodeButtonImage = new Image { Aspect = Aspect.Fill, Source = ImageSource.FromResource(Resx.Localization.HomePage_ImageButton_ScanBarcode) };
+            scanBarcodeButtonImage.WidthRequest = width;
+            scanBarcodeButtonImage.HeightRequest = height;
+            scanBarcodeButtonImage.GestureRecognizers.Add(new TapGestureRecognizer
             {
                 Command = new Command(async o =>
                 {
@@ -85,17 +85,7 @@ namespace ixtaTro.Views
                         // directly.
                         if (Device.OS == TargetPlatform.Android)
                         {
-                            bool hasAutofocus = true;
                             if (AutofocusHelper.hasAutofocus())
-                            {
-                                hasAutofocus = true;
-                            }
-                            else
-                            {
-                                hasAutofocus = false;
-                            }
-
-                            if (hasAutofocus)
                             {
                                 startScanner();
                             }
@@ -117,10 +107,10 @@ namespace ixtaTro.Views
                 NumberOfTapsRequired = 1
             });
 
-            Image buttonThreeImage = new Image { Aspect = Aspect.Fill, Source = ImageSource.FromResource(Resx.Localization.HomePage_ImageButton_Showcase) };
-            buttonThreeImage.WidthRequest = width;
-            buttonThreeImage.HeightRequest = height;
-            buttonThreeImage.GestureRecognizers.Add(new TapGestureRecognizer
+            Image showcaseButtonImage = new Image { Aspect = Aspect.Fill, Source = ImageSource.FromResource(Resx.Localization.HomePage_ImageButton_Showcase) };
+            showcaseButtonImage.WidthRequest = width;
+            showcaseButtonImage.HeightRequest = height;
+            showcaseButtonImage.GestureRecognizers.Add(new TapGestureRecognizer
             {
                 Command = new Command(async o =>
                 {
@@ -133,10 +123,10 @@ namespace ixtaTro.Views
                 NumberOfTapsRequired = 1
             });
 
-            Image buttonFourImage = new Image { Aspect = Aspect.Fill, Source = ImageSource.FromResource(Resx.Localization.HomePage_ImageButton_User) };
-            buttonFourImage.WidthRequest = width;
-            buttonFourImage.HeightRequest = height;
-            buttonFourImage.GestureRecognizers.Add(new TapGestureRecognizer
+            Image userButtonImage = new Image { Aspect = Aspect.Fill, Source = ImageSource.FromResource(Resx.Localization.HomePage_ImageButton_User) };
+            userButtonImage.WidthRequest = width;
+            userButtonImage.HeightRequest = height;
+            userButtonImage.GestureRecognizers.Add(new TapGestureRecognizer
             {
                 Command = new Command(async o =>
                 {
@@ -149,10 +139,10 @@ namespace ixtaTro.Views
                 NumberOfTapsRequired = 1
             });
 
-            Image buttonFiveImage = new Image { Aspect = Aspect.Fill, Source = ImageSource.FromResource(Resx.Localization.HomePage_ImageButton_Info) };
-            buttonFiveImage.WidthRequest = width;
-            buttonFiveImage.HeightRequest = height;
-            buttonFiveImage.GestureRecognizers.Add(new TapGestureRecognizer
+            Image librariesButtonImage = new Image { Aspect = Aspect.Fill, Source = ImageSource.FromResource(Resx.Localization.HomePage_ImageButton_Info) };
+            librariesButtonImage.WidthRequest = width;
+            librariesButtonImage.HeightRequest = height;
+            librariesButtonImage.GestureRecognizers.Add(new TapGestureRecognizer
             {
                 Command = new Command(async o =>
                 {
@@ -165,10 +155,10 @@ namespace ixtaTro.Views
                 NumberOfTapsRequired = 1
             });
 
-            Image buttonSixImage = new Image { Aspect = Aspect.Fill, Source = ImageSource.FromResource(Resx.Localization.HomePage_ImageButton_Events) };
-            buttonSixImage.WidthRequest = width;
-            buttonSixImage.HeightRequest = height;
-            buttonSixImage.GestureRecognizers.Add(new TapGestureRecognizer
+            Image eventsButtonImage = new Image { Aspect = Aspect.Fill, Source = ImageSource.FromResource(Resx.Localization.HomePage_ImageButton_Events) };
+            eventsButtonImage.WidthRequest = width;
+            eventsButtonImage.HeightRequest = height;
+            eventsButtonImage.GestureRecognizers.Add(new TapGestureRecognizer
             {
                 Command = new Command(async o => {
                     if (!buttonTouched)
@@ -188,25 +178,25 @@ namespace ixtaTro.Views
             // shift columns. Each tile is added to exactly one column in either branch.
             if(Device.OS == TargetPlatform.Windows && Device.Idiom == TargetIdiom.Phone)
             {
-                slcol1.Children.Add(buttonOneImage);
-                slcol1.Children.Add(buttonFiveImage);
+                slcol1.Children.Add(searchButtonImage);
+                slcol1.Children.Add(librariesButtonImage);
 
-                slcol2.Children.Add(buttonThreeImage);
-                slcol2.Children.Add(buttonSixImage);
+                slcol2.Children.Add(showcaseButtonImage);
+                slcol2.Children.Add(eventsButtonImage);
 
-                slcol3.Children.Add(buttonFourImage);
+                slcol3.Children.Add(userButtonImage);
                 slcol3.Children.Add(emptyImage);
             }
             else
             {
-                slcol1.Children.Add(buttonOneImage);
-                slcol1.Children.Add(buttonFourImage);
+                slcol1.Children.Add(searchButtonImage);
+                slcol1.Children.Add(userButtonImage);
 
-                slcol2.Children.Add(buttonTwoImage);
-                slcol2.Children.Add(buttonFiveImage);
+                slcol2.Children.Add(scanBarcodeButtonImage);
+                slcol2.Children.Add(librariesButtonImage);
 
-                slcol3.Children.Add(buttonThreeImage);
-                slcol3.Children.Add(buttonSixImage);
+                slcol3.Children.Add(showcaseButtonImage);
+                slcol3.Children.Add(eventsButtonImage);
             }
         }
 
