@@ -141,12 +141,12 @@ namespace ixtaTro.Views
                     {
                         int integerValue1, integerValue2;
 
-                        if (!int.TryParse((string)r1.data1, out integerValue1))
+                        if (!int.TryParse(r1.data1, out integerValue1))
                         {
                             integerValue1 = 0;
                         }
 
-                        if (!int.TryParse((string)r2.data1, out integerValue2))
+                        if (!int.TryParse(r2.data1, out integerValue2))
                         {
                             integerValue2 = 0;
                         }
@@ -166,12 +166,12 @@ namespace ixtaTro.Views
                     {
                         int integerValue1, integerValue2;
 
-                        if (!int.TryParse((string)r1.data1, out integerValue1))
+                        if (!int.TryParse(r1.data1, out integerValue1))
                         {
                             integerValue1 = 0;
                         }
 
-                        if (!int.TryParse((string)r2.data1, out integerValue2))
+                        if (!int.TryParse(r2.data1, out integerValue2))
                         {
                             integerValue2 = 0;
                         }

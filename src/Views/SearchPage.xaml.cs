@@ -117,22 +117,22 @@ namespace ixtaTro.Views
                     lblOrder.IsVisible = true;
                     searchModel.records.Sort(delegate (RecordModel r1, RecordModel r2)
                     {
-                        int I1 = 0;
-                        int I2 = 0;
+                        int date1 = 0;
+                        int date2 = 0;
 
                         // A date that cannot be parsed as a whole integer counts as 0, so such
                         // records go first in ascending order and last in descending order.
-                        if (!Int32.TryParse(r1.data1, out I1))
+                        if (!Int32.TryParse(r1.data1, out date1))
                         {
-                            I1 = 0;
+                            date1 = 0;
                         }
 
-                        if (!Int32.TryParse(r2.data1, out I2))
+                        if (!Int32.TryParse(r2.data1, out date2))
                         {
-                            I2 = 0;
+                            date2 = 0;
                         }
 
-                        return I1.CompareTo(I2);
+                        return date1.CompareTo(date2);
                     });
                     lvSearch.ItemsSource = new ObservableCollection<RecordModel>(searchModel.records);
                     ListViewHelper.resetScroll(lvSearch, false);
@@ -143,22 +143,22 @@ namespace ixtaTro.Views
                     lblOrder.IsVisible = true;
                     searchModel.records.Sort(delegate (RecordModel r1, RecordModel r2)
                     {
-                        int I1 = 0;
-                        int I2 = 0;
+                        int date1 = 0;
+                        int date2 = 0;
 
-                        if (!Int32.TryParse(r1.data1, out I1))
+                        if (!Int32.TryParse(r1.data1, out date1))
                         {
-                            I1 = 0;
+                            date1 = 0;
                         }
 
-                        if (!Int32.TryParse(r2.data1, out I2))
+                        if (!Int32.TryParse(r2.data1, out date2))
                         {
-                            I2 = 0;
+                            date2 = 0;
                         }
 
                         // Swapping the operands gives descending order without reversing the list
                         // afterwards.
-                        return I2.CompareTo(I1);
+                        return date2.CompareTo(date1);
 
                     });
                     lvSearch.ItemsSource = new ObservableCollection<RecordModel>(searchModel.records);
@@ -175,9 +175,9 @@ namespace ixtaTro.Views
                 if (e.SelectedItem == null)
                     return;
                 RecordModel rm = (RecordModel)e.SelectedItem;
-                DetailPage searchPage = new DetailPage(rm);
+                DetailPage detailPage = new DetailPage(rm);
                 lvSearch.SelectedItem = null;
-                Navigation.PushAsync(searchPage);
+                Navigation.PushAsync(detailPage);
             };
 
             //Auto search otherwise don't
@@ -210,17 +210,17 @@ namespace ixtaTro.Views
         /// </summary>
         private string getSearchByPickerParam(string selectedParam)
         {
-            string selectedparam = "";
+            string searchByParam = "";
             foreach (var k in searchByParams)
             {
                 if (selectedParam == k.Value)
                 {
-                    selectedparam = k.Key;
+                    searchByParam = k.Key;
                     break;
                 }
             }
 
-            return selectedparam;
+            return searchByParam;
         }
 
         private async void startSearch()
@@ -236,8 +236,7 @@ namespace ixtaTro.Views
                 toggleLoader(true);
                 // searchBy is read when the request starts, so changing the picker during a search
                 // only affects the next one.
-                RestServiceModel rsmRaw = await App.restService.getSearchResults(searchBy, queryString);
-                var rsm = rsmRaw;
+                RestServiceModel rsm = await App.restService.getSearchResults(searchBy, queryString);
 
                 // The loader is hidden before the result is checked so that error dialogs are not
                 // covered by it.
