@@ -22,8 +22,7 @@ namespace ixtaTro.Helpers
         public static Boolean checkInternetConnectionDS(){
             INetworkConnection networkConnection = DependencyService.Get<INetworkConnection>();
             networkConnection.CheckNetworkConnection();
-            var isConnected = networkConnection.IsConnected;
-            return DependencyService.Get<INetworkConnection>().IsConnected;
+            return networkConnection.IsConnected;
         }
     }
 }

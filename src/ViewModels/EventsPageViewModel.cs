@@ -35,15 +35,15 @@ namespace ixtaTro.ViewModels
         {
             // True only while the service call runs; it is reset before the result is checked.
             IsLoading = true;
-            var progress = await App.restService.getEvents();
+            var callResult = await App.restService.getEvents();
             IsLoading = false;
 
             // The collection is replaced only when both the request and the parse succeed.
             // Otherwise it keeps its previous value, which is null on the first load.
-            if (progress.httpRequestSuccess && progress.parsingSuccess)
+            if (callResult.httpRequestSuccess && callResult.parsingSuccess)
             {
                 // The cast expects data to be a List<EventModel>.
-                List<EventModel> data = (List<EventModel>)progress.data;
+                List<EventModel> data = (List<EventModel>)callResult.data;
                 EventsCollection = new ObservableCollection<EventModel>(data);
 
             }

@@ -23,9 +23,7 @@ namespace ixtaTro.Views
             // unchanged.
             if (Device.OS == TargetPlatform.iOS)
             {
-                string immagine = library.immagine;
-                immagine=immagine.Replace("http://", "https://");
-                libraryImage.Source = immagine;
+                libraryImage.Source = library.immagine.Replace("http://", "https://");
             }
         }
     }

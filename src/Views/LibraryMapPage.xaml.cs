@@ -87,20 +87,17 @@ namespace ixtaTro.Views
             string latitude = lat.ToString().Replace(",", ".");
             string longitude = lng.ToString().Replace(",", ".");
 
-            string mapLocation1 = String.Format("{0},{1}", lat, lng);  // coordinates for the place we're interested in
-            string mapLocation2 = String.Format("{0},{1}", latitude, longitude);  // coordinates for the place we're interested in
-
-            string vicinity_no_uri = Uri.EscapeUriString(vicinity);
+            string mapLocation = String.Format("{0},{1}", latitude, longitude);  // coordinates for the place we're interested in
 
             // OnPlatform takes the iOS, Android and Windows Phone values in that order, and each
             // URL hands the coordinates to that platform's maps app.
             Device.OpenUri(new Uri(Device.OnPlatform(// iOS doesn't know "geo:", but Google does.
                                                      String.Format("http://maps.apple.com/maps?q={0}&sll={1}",
-                                                     name.Replace(' ', '+'), mapLocation2),
-                                                     String.Format("geo:{0}?q={1}", mapLocation2, mapLocation2),
+                                                     name.Replace(' ', '+'), mapLocation),
+                                                     String.Format("geo:{0}?q={1}", mapLocation, mapLocation),
 
                                                      // Windows Phone doesn't know "geo:", either
-                                                     String.Format("bingmaps:?cp={0}&q={1}", mapLocation2, name))));
+                                                     String.Format("bingmaps:?cp={0}&q={1}", mapLocation, name))));
         }
     }
 }

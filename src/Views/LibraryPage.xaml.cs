@@ -44,14 +44,14 @@ namespace ixtaTro.Views
             }
 
             // Read only after both the request and the parsing succeeded.
-            LibraryModel tmp = (LibraryModel)rsm.data;
+            LibraryModel library = (LibraryModel)rsm.data;
 
-            this.Children.Add(new LibraryDetailPage(tmp));
+            this.Children.Add(new LibraryDetailPage(library));
 
             // A zero in either coordinate counts as unknown, so no map tab is added.
-            if (tmp.lat != 0 && tmp.lng != 0)
+            if (library.lat != 0 && library.lng != 0)
             {
-                this.Children.Add(new LibraryMapPage(tmp));
+                this.Children.Add(new LibraryMapPage(library));
             }
         }
     }

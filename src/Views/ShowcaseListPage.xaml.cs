@@ -97,10 +97,10 @@ namespace ixtaTro.Views
             }
             else
             {
-                var sms = (SearchModel)response.data;
+                var searchModel = (SearchModel)response.data;
 
                 // With zero records the old ItemsSource is kept and only an alert is shown.
-                if (sms.records.Count == 0)
+                if (searchModel.records.Count == 0)
                 {
                     await DisplayAlert(
                         Resx.Localization.ShowcasePage_Title,
@@ -109,7 +109,7 @@ namespace ixtaTro.Views
                 }
                 else
                 {
-                    lvShowcase.ItemsSource = sms.records;
+                    lvShowcase.ItemsSource = searchModel.records;
                 }
             }
 

@@ -63,9 +63,9 @@ namespace ixtaTro.Views
             {
                 if (e.SelectedItem == null)
                     return;
-                var detailPage = new ShowcaseListPage((ShowcaseModel)e.SelectedItem);
+                var showcaseListPage = new ShowcaseListPage((ShowcaseModel)e.SelectedItem);
                 lvShowcase.SelectedItem = null;
-                Navigation.PushAsync(detailPage);
+                Navigation.PushAsync(showcaseListPage);
             };
         }
 

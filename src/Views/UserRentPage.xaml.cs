@@ -16,8 +16,6 @@ namespace ixtaTro.Views
 
             Title = Localization.UserRentPage_Title;
             Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, true);
-
-            Title = ixtaTro.Resx.Localization.UserRentPage_Title;
         }
 
         protected override void OnAppearing()

@@ -67,10 +67,9 @@ namespace ixtaTro.Views
 				//refresh listview data with reserve items
 				for (int i = 0; i < rm.Count; i++) {
 
-					ReserveModel obj = rm [i];
 					// inizio is overwritten with the full range for display; for example, inizio
 					// "A" and scadenza "B" become "A - B".
-					obj.inizio = obj.inizio + " - " + rm [i].scadenza;
+					rm [i].inizio = rm [i].inizio + " - " + rm [i].scadenza;
 				}
 				// Assigned even when empty, so an empty result replaces any earlier list.
 				lvReserveItems.ItemsSource = rm;
