@@ -76,7 +76,7 @@ namespace ixtaTro.Service
 			// available now. The result can be negative; hasDisponibiliOra is true only above
 			// zero.
 			App.cm.disponibiliOra = App.cm.prenotabili - (App.cm.prenotazioni + App.cm.inprestito );
-			App.cm.hasDisponibiliOra = (App.cm.disponibiliOra > 0) ? true : false;
+			App.cm.hasDisponibiliOra = App.cm.disponibiliOra > 0;
 
 			// Same single-object or array handling as for records; a missing biblioteca leaves the
 			// list empty.
@@ -118,11 +118,10 @@ namespace ixtaTro.Service
 		public static bool getLogin (string json)
 		{	
 			bool loginComplete = false;
-			ConnectionModel connectionModel = new ConnectionModel ();
 
 			JObject jsonObject = JObject.Parse (json);
 			JObject actionObject = (JObject)jsonObject ["action"];
-			connectionModel = actionObjectConverter (actionObject);
+			ConnectionModel connectionModel = actionObjectConverter (actionObject);
 
 			// Only the exact string OK counts as a successful login.
 			if (connectionModel.status == "OK") {
@@ -135,12 +134,9 @@ namespace ixtaTro.Service
 		public static LibraryModel getLibrary (string json)
 		{	
 
-			ConnectionModel connectionModel = new ConnectionModel ();
-
-
 			JObject jsonObject = JObject.Parse (json);
 			JObject actionObject = (JObject)jsonObject ["action"];
-			connectionModel = actionObjectConverter (actionObject);
+			actionObjectConverter (actionObject);
 
 			// The connection status is read but not checked, so the DBI response must contain a
 			// biblioteca object or the conversion throws.
@@ -223,11 +219,9 @@ namespace ixtaTro.Service
 		{	
 			App.lms.Clear ();
 
-			ConnectionModel connectionModel = new ConnectionModel ();
-
 			JObject jsonObject = JObject.Parse (json);
 			JObject actionObject = (JObject)jsonObject ["action"];
-			connectionModel = actionObjectConverter (actionObject);
+			actionObjectConverter (actionObject);
 
 			JObject librariesObject = (JObject)actionObject ["biblioteche"];
 
@@ -253,12 +247,11 @@ namespace ixtaTro.Service
 
 		public static ReserveItemActionModel reserveItem (string json)
 		{	
-			ConnectionModel connectionModel = new ConnectionModel();
 
 			JObject jsonObject = JObject.Parse (json);
 			JObject actionObject = (JObject)jsonObject ["action"];
 
-			connectionModel = actionObjectConverter (actionObject);
+			ConnectionModel connectionModel = actionObjectConverter (actionObject);
 
 			ReserveItemActionModel reserveItemActionModel = new ReserveItemActionModel ();
 
@@ -442,11 +435,10 @@ namespace ixtaTro.Service
 			// Same formula as the overall circulation: prenotabili 3, prenotazioni 0, inprestito 1
 			// gives 2, so hasDisponibiliOra is true.
 			libraryModel.disponibiliOra = libraryModel.prenotabili - (libraryModel.prenotazioni + libraryModel.inprestito);
-			libraryModel.hasDisponibiliOra = (libraryModel.disponibiliOra > 0) ? true : false;
+			libraryModel.hasDisponibiliOra = libraryModel.disponibiliOra > 0;
 
 			if (libraryJObject ["semaforo"] != null) {
-				string semaforo = cleanNullValue((string) libraryJObject ["semaforo"]);
-				libraryModel.semaforo = semaforo;
+				libraryModel.semaforo = cleanNullValue((string) libraryJObject ["semaforo"]);
 			}
 
 			return libraryModel;
